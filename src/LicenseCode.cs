@@ -1,0 +1,11 @@
+namespace Omronhostlink
+{
+    using System.Windows.Forms;
+
+    public enum LicenseCode
+    {
+        OK,
+        NOTFOUND,
+        FAIL
+    }
+}
