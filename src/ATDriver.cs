@@ -905,11 +905,9 @@ namespace Omronhostlink
         }
 
         /// <summary>
-        /// This flag is static, so the poll timer is started only by the first ATDriver instance
-        /// that builds a device block in this process. A later instance keeps its own Multi_Timer
-        /// stopped.
+        /// Each ATDriver starts its own poll timer when it builds its first device block.
         /// </summary>
-        static bool temp123 = true;
+        bool temp123 = true;
         private void Multi_Timer_Elapsed2(object sender, System.Timers.ElapsedEventArgs e)
         {
             try
@@ -1108,8 +1106,6 @@ namespace Omronhostlink
                 else
                 {
                     Writedata(ref sb);
-                    // "Good" is returned even if the typed write failed, because Writedata
-                    // swallows its own exceptions.
                     return "Good";
                 }
 
@@ -1121,13 +1117,13 @@ namespace Omronhostlink
 
         }
         /// <summary>
-        /// Dispose does not stop Multi_Timer, so a poll cycle can still fire against a closed port.
-        /// That raises an exception, and the failure path restarts the timer.
+        /// Disposing Multi_Timer stops polling, and a cycle already under way cannot start it again.
         /// </summary>
         public void Dispose()
         {
             try
             {
+                Multi_Timer.Dispose();
                 _Hostlink.closeComm();
                 _Hostlink.Dispose();
             }
@@ -1333,61 +1329,52 @@ namespace Omronhostlink
         }
 
         /// <summary>
-        /// Typed write. Any parse or write error is swallowed here, so callers cannot tell that it
-        /// failed. Unknown types write nothing.
+        /// Typed write. A parse or write error reaches Write, which answers "Wrong Writing". Unknown
+        /// types write nothing.
         /// </summary>
         public void Writedata(ref SendPack sb)
         {
-            try
+            switch (sb.TagType)
             {
-                switch (sb.TagType)
-                {
-                    case "Word":
+                case "Word":
+                    _Hostlink.Write(sb.TagAddress, sb.Value);
+                    break;
+                case "Short":
+                    Int16 ToShortValue = Convert.ToInt16(sb.Value);
+                    // A negative short is sent as its unsigned 16-bit form. For example, -1
+                    // becomes 65535 and -32768 becomes 32768. Non-negative values are sent as
+                    // the text given.
+                    if (ToShortValue < 0)
+                    {
+                        int ToShortValue1 = 65536 + ToShortValue;
+                        _Hostlink.Write(sb.TagAddress, Convert.ToString(ToShortValue1));
+                    }
+                    else
+                    {
                         _Hostlink.Write(sb.TagAddress, sb.Value);
-                        break;
-                    case "Short":
-                        Int16 ToShortValue = Convert.ToInt16(sb.Value);
-                        // A negative short is sent as its unsigned 16-bit form. For example, -1
-                        // becomes 65535 and -32768 becomes 32768. Non-negative values are sent as
-                        // the text given.
-                        if (ToShortValue < 0)
-                        {
-                            int ToShortValue1 = 65536 + ToShortValue;
-                            _Hostlink.Write(sb.TagAddress, Convert.ToString(ToShortValue1));
-                        }
-                        else
-                        {
-                            _Hostlink.Write(sb.TagAddress, sb.Value);
-                        }
-                        break;
-                    case "DWord":
-                        uint ToTDwordValue = Convert.ToUInt32(sb.Value);
-                        string[] achvalue = ConvertBytetoWord(ToTDwordValue);
-                        _Hostlink.Write(sb.TagAddress, achvalue);
-                        break;
-                    case "Float":
-                        float ToFloatValue = Convert.ToSingle(sb.Value);
-                        string[] afvalue = ConvertFloattoDWord(ToFloatValue);
-                        _Hostlink.Write(sb.TagAddress, afvalue);
-                        break;
-                    case "Double":
-                        double ToDoubleValue = Convert.ToDouble(sb.Value);
-                        string[] adbvalue = ConvertDoubletoWord(ToDoubleValue);
-                        _Hostlink.Write(sb.TagAddress, adbvalue);
-                        break;
-                    case "Long":
-                        long ToLongValue = Convert.ToInt64(sb.Value);
-                        string[] alvalue = ConvertLongtoWord(ToLongValue);
-                        _Hostlink.Write(sb.TagAddress, alvalue);
-                        break;
-                }
+                    }
+                    break;
+                case "DWord":
+                    uint ToTDwordValue = Convert.ToUInt32(sb.Value);
+                    string[] achvalue = ConvertBytetoWord(ToTDwordValue);
+                    _Hostlink.Write(sb.TagAddress, achvalue);
+                    break;
+                case "Float":
+                    float ToFloatValue = Convert.ToSingle(sb.Value);
+                    string[] afvalue = ConvertFloattoDWord(ToFloatValue);
+                    _Hostlink.Write(sb.TagAddress, afvalue);
+                    break;
+                case "Double":
+                    double ToDoubleValue = Convert.ToDouble(sb.Value);
+                    string[] adbvalue = ConvertDoubletoWord(ToDoubleValue);
+                    _Hostlink.Write(sb.TagAddress, adbvalue);
+                    break;
+                case "Long":
+                    long ToLongValue = Convert.ToInt64(sb.Value);
+                    string[] alvalue = ConvertLongtoWord(ToLongValue);
+                    _Hostlink.Write(sb.TagAddress, alvalue);
+                    break;
             }
-            catch (Exception ex)
-            {
-
-            }
-
-
         }
 
 
