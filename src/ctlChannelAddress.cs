@@ -28,8 +28,7 @@ namespace Omronhostlink
             try
             {
                 // The getter throws while nothing is set.
-                if (driver.ChannelAddress.Split('.').Length == 6)
-                    fields = driver.ChannelAddress.Split('.');
+                fields = driver.ChannelAddress.Split('.');
             }
             catch (Exception) { }
             txtPortName.Text = fields[0];
