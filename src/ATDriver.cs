@@ -170,9 +170,9 @@ namespace Omronhostlink
                     parity = Parity.Odd;
                 }
 
-                // Stop bits default to None unless "One" or "Two" is given, and unrecognised
-                // parity text falls back to None.
-                StopBits stopBits = StopBits.None;
+                // Stop bits default to One unless "Two" is given, and unrecognised parity text
+                // falls back to None.
+                StopBits stopBits = StopBits.One;
                 if (_ChannelAddress[4] == "One")
                     stopBits = StopBits.One;
                 else if (_ChannelAddress[4] == "Two")
@@ -187,6 +187,10 @@ namespace Omronhostlink
                 _Hostlink.DataBits = Convert.ToInt32(_ChannelAddress[2]);
                 _Hostlink.Parity = parity;
                 _Hostlink.StopBits = stopBits;
+                // Polling that Disconnect stopped starts again once a device block is built.
+                if (isDisposed && temp123 == false)
+                    Multi_Timer.Start();
+                isDisposed = false;
                  return true;
             }
             catch(Exception ex)
@@ -201,9 +205,10 @@ namespace Omronhostlink
             try
             {
                 _Hostlink.closeComm();
-                // isDisposed is set after closeComm. If closeComm throws, the method returns false
-                // and checkTimer is not disposed.
+                // isDisposed is set after closeComm and stops polling until Connect. If closeComm
+                // throws, the method returns false and polling and checkTimer go on.
                 isDisposed = true;
+                Multi_Timer.Stop();
                 if (checkTimer != null)
                 {
                     checkTimer.Enabled = false;
@@ -418,6 +423,10 @@ namespace Omronhostlink
                     time_readblock = Convert.ToInt32(sb.DeviceID.Split('|')[1]);
                 }
                 DeviceBlock device_operator = Devices.Find(d => d.DeviceID == sb.DeviceID);
+                // buf_Sum and the block ranges are those of the device added last. Another
+                // device's tags find no block and are read straight from the controller.
+                if (device_operator != Devices[Devices.Count - 1])
+                    device_operator = new DeviceBlock();
                 // Addresses with a '.' are bit tags, given as word.bit. An address containing 'H'
                 // goes to the H area. Otherwise a word number from 0 to 99 is taken as I, and any
                 // other number as O. Addresses without a '.' are word tags served from the D
@@ -914,7 +923,7 @@ namespace Omronhostlink
             {
                 // The timer is created with AutoReset false and is stopped again here, so only one
                 // poll cycle runs at a time. It is restarted by hand on both the success and
-                // failure paths; a path that skips Start would end polling for good.
+                // failure paths, unless Disconnect has set isDisposed meanwhile.
                 Multi_Timer.Stop();
 
 
@@ -1059,17 +1068,19 @@ namespace Omronhostlink
                 // returns null for every tag, even those served by a direct read.
                 bad_status = false;
 
-                Multi_Timer.Start();
+                if (isDisposed == false)
+                    Multi_Timer.Start();
             }
             catch (Exception ex)
             {
                 // On any failure the cycle is abandoned, Read is made to return null, and polling
-                // restarts after a pause. Slots already refreshed in this cycle keep their new
-                // data.
+                // restarts after a pause unless Disconnect has stopped it. Slots already refreshed
+                // in this cycle keep their new data.
                 bad_status = true;
 
                 System.Threading.Thread.Sleep(timesleep);
-                Multi_Timer.Start();
+                if (isDisposed == false)
+                    Multi_Timer.Start();
 
             }
         }
