@@ -12,7 +12,7 @@ namespace Omronhostlink
         public static string ComputerId;
         System.Timers.Timer checkTimer;
         protected OmronSerialHostLinkCom _Hostlink;
-        bool isDisposed;
+        bool isDisconnected;
         System.Timers.Timer Multi_Timer = null;
         private const int timesleep = 500;
 
@@ -120,7 +120,7 @@ namespace Omronhostlink
             Multi_Timer = new System.Timers.Timer();
             Multi_Timer.Interval = 1000;
             Multi_Timer.AutoReset = false;
-            Multi_Timer.Elapsed += new System.Timers.ElapsedEventHandler(Multi_Timer_Elapsed2);
+            Multi_Timer.Elapsed += new System.Timers.ElapsedEventHandler(Multi_Timer_Elapsed);
         }
 
         public System.Windows.Forms.UserControl ctlChannelAddress
@@ -155,7 +155,7 @@ namespace Omronhostlink
             try
             {
                 // The address is split into six '.'-separated fields: port, baud, data bits,
-                // parity, stop bits, and a sixth field. The getter at 30 reads all six, so fewer
+                // parity, stop bits, and a sixth field. The getter reads all six, so fewer
                 // fields throw here and Connect returns false.
                 _ChannelAddress = ChannelAddress.Split('.');
                 Parity parity = Parity.None;
@@ -188,9 +188,9 @@ namespace Omronhostlink
                 _Hostlink.Parity = parity;
                 _Hostlink.StopBits = stopBits;
                 // Polling that Disconnect stopped starts again once a device block is built.
-                if (isDisposed && temp123 == false)
+                if (isDisconnected && pollingNotStarted == false)
                     Multi_Timer.Start();
-                isDisposed = false;
+                isDisconnected = false;
                  return true;
             }
             catch(Exception ex)
@@ -205,9 +205,9 @@ namespace Omronhostlink
             try
             {
                 _Hostlink.closeComm();
-                // isDisposed is set after closeComm and stops polling until Connect. If closeComm
+                // isDisconnected is set after closeComm and stops polling until Connect. If closeComm
                 // throws, the method returns false and polling and checkTimer go on.
-                isDisposed = true;
+                isDisconnected = true;
                 Multi_Timer.Stop();
                 if (checkTimer != null)
                 {
@@ -237,7 +237,7 @@ namespace Omronhostlink
         ConvertInt IntMemory_O = new ConvertInt();
         ConvertInt IntMemory_H = new ConvertInt();
         bool bad_status = false;
-        bool test_buf = true;
+        bool firstPassPending = true;
         List<string[]> buf_Sum = new List<string[]>();
         public void split_value()
         {
@@ -409,10 +409,10 @@ namespace Omronhostlink
                     IntMemory_H.start_address5 = Convert.ToInt16(Memory_H.start_address5);
                     IntMemory_H.count5 = Convert.ToInt16(Memory_H.count5);
 
-                    if (temp123)
+                    if (pollingNotStarted)
                     {
                         Multi_Timer.Start();
-                        temp123 = false;
+                        pollingNotStarted = false;
                     }
                 }
                 else
@@ -916,14 +916,14 @@ namespace Omronhostlink
         /// <summary>
         /// Each ATDriver starts its own poll timer when it builds its first device block.
         /// </summary>
-        bool temp123 = true;
-        private void Multi_Timer_Elapsed2(object sender, System.Timers.ElapsedEventArgs e)
+        bool pollingNotStarted = true;
+        private void Multi_Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             try
             {
                 // The timer is created with AutoReset false and is stopped again here, so only one
                 // poll cycle runs at a time. It is restarted by hand on both the success and
-                // failure paths, unless Disconnect has set isDisposed meanwhile.
+                // failure paths, unless Disconnect has set isDisconnected meanwhile.
                 Multi_Timer.Stop();
 
 
@@ -993,14 +993,14 @@ namespace Omronhostlink
                 buf_count_sum.Add(Memory_H.count4);
                 buf_count_sum.Add(Memory_H.count5);
 
-                #region category 1
+                #region first pass
                 // The first pass reads every block, checked or not, so that all 20 slots of
                 // buf_Sum exist before the loop below assigns buf_Sum[i] by index. If any read
-                // throws, test_buf is set back to true and the whole first pass is repeated on the
+                // throws, firstPassPending is set back to true and the whole first pass is repeated on the
                 // next tick.
-                if (test_buf == true)
+                if (firstPassPending == true)
                 {
-                    test_buf = false;
+                    firstPassPending = false;
                     try
                     {
                         buf_Sum.Clear();
@@ -1008,27 +1008,27 @@ namespace Omronhostlink
                         {
                             if (i >= 10 && i <= 14)
                             {
-                                string buf1 = "D" + buf_start_sum[i];
-                                string[] buf2 = _Hostlink.Read(buf1, Convert.ToInt16(buf_count_sum[i]) + 3);
-                                buf_Sum.Add(buf2);
+                                string blockAddress = "D" + buf_start_sum[i];
+                                string[] blockWords = _Hostlink.Read(blockAddress, Convert.ToInt16(buf_count_sum[i]) + 3);
+                                buf_Sum.Add(blockWords);
                             }
                             else if (i >= 15 && i <= 19)
                             {
-                                string buf1 = "H" + buf_start_sum[i];
-                                string[] buf2 = _Hostlink.Read(buf1, Convert.ToInt16(buf_count_sum[i]) + 3);
-                                buf_Sum.Add(buf2);
+                                string blockAddress = "H" + buf_start_sum[i];
+                                string[] blockWords = _Hostlink.Read(blockAddress, Convert.ToInt16(buf_count_sum[i]) + 3);
+                                buf_Sum.Add(blockWords);
                             }
                             else
                             {
-                                string[] buf2 = _Hostlink.Read(buf_start_sum[i], Convert.ToInt16(buf_count_sum[i]) + 1);
-                                buf_Sum.Add(buf2);
+                                string[] blockWords = _Hostlink.Read(buf_start_sum[i], Convert.ToInt16(buf_count_sum[i]) + 1);
+                                buf_Sum.Add(blockWords);
                             }
                             System.Threading.Thread.Sleep(timesleep);
                         }
                     }
                     catch (Exception ex)
                     {
-                        test_buf = true;
+                        firstPassPending = true;
                     }
 
                 }
@@ -1043,18 +1043,18 @@ namespace Omronhostlink
                     {
                         if (i >= 10 && i <= 14)
                         {
-                            string buf1 = "D" + buf_start_sum[i];
+                            string blockAddress = "D" + buf_start_sum[i];
                             // The extra 3 words past the block end let ReadMulti take up to four
                             // words from an offset near the block end. For example, a Double at
                             // the last address of a block reads start..start+3, which needs those
                             // 3 extra words.
-                            buf_Sum[i] = _Hostlink.Read(buf1, Convert.ToInt16(buf_count_sum[i]) + 3);
+                            buf_Sum[i] = _Hostlink.Read(blockAddress, Convert.ToInt16(buf_count_sum[i]) + 3);
 
                         }
                         else if (i >= 15 && i <= 19)
                         {
-                            string buf1 = "H" + buf_start_sum[i];
-                            buf_Sum[i] = _Hostlink.Read(buf1, Convert.ToInt16(buf_count_sum[i]));
+                            string blockAddress = "H" + buf_start_sum[i];
+                            buf_Sum[i] = _Hostlink.Read(blockAddress, Convert.ToInt16(buf_count_sum[i]));
                         }
                         else
                         {
@@ -1068,7 +1068,7 @@ namespace Omronhostlink
                 // returns null for every tag, even those served by a direct read.
                 bad_status = false;
 
-                if (isDisposed == false)
+                if (isDisconnected == false)
                     Multi_Timer.Start();
             }
             catch (Exception ex)
@@ -1079,7 +1079,7 @@ namespace Omronhostlink
                 bad_status = true;
 
                 System.Threading.Thread.Sleep(timesleep);
-                if (isDisposed == false)
+                if (isDisconnected == false)
                     Multi_Timer.Start();
 
             }
