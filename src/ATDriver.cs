@@ -436,8 +436,8 @@ namespace Omronhostlink
                     if (sb.TagAddress.Contains("H") == true)
                     {
                         string split_H = sb.TagAddress.Split('H')[1];
-                        Int16 IH1 = Convert.ToInt16(split_H.Split('.')[0]);
-                        Int16 IH2 = Convert.ToInt16(split_H.Split('.')[1]);
+                        Int16 wordAddress = Convert.ToInt16(split_H.Split('.')[0]);
+                        Int16 bitAddress = Convert.ToInt16(split_H.Split('.')[1]);
                         // The cache is used only if the tag's word address is listed in the
                         // device's H block list. Otherwise the tag is read straight from the
                         // controller. If the address is listed but falls in no range, sb.Value is
@@ -449,12 +449,12 @@ namespace Omronhostlink
                             // example, start 100 with count 10 covers 100 to 109. Blocks are
                             // tested in order 1 to 5, so where ranges overlap the lower-numbered
                             // block wins.
-                            if (IH1 >= IntMemory_H.start_address1 && IH1 <= (IntMemory_H.count1 + IntMemory_H.start_address1 - 1))
+                            if (wordAddress >= IntMemory_H.start_address1 && wordAddress <= (IntMemory_H.count1 + IntMemory_H.start_address1 - 1))
                             {
                                 // start is the word offset into the cached block; the bit index
-                                // IH2 is then taken from that word. GetBit returns false for a bit
+                                // bitAddress is then taken from that word. GetBit returns false for a bit
                                 // outside 0 to 15, so such a tag reads "0" and does not fail.
-                                int start = IH1 - Convert.ToInt16(Memory_H.start_address1);
+                                int start = wordAddress - Convert.ToInt16(Memory_H.start_address1);
                                 // A null slot means the block read failed or has not happened yet.
                                 // The tag then returns null, and there is no fallback to a direct
                                 // read.
@@ -463,8 +463,8 @@ namespace Omronhostlink
                                     return null;
                                 }
                                 ushort buf = Convert.ToUInt16(buf_Sum[15][start]);
-                                bool TAG_T = GetBit(buf, IH2);
-                                if (TAG_T == false)
+                                bool bitState = GetBit(buf, bitAddress);
+                                if (bitState == false)
                                 {
                                     sb.Value = "0";
                                 }
@@ -473,16 +473,16 @@ namespace Omronhostlink
                                     sb.Value = "1";
                                 }
                             }
-                            else if (IH1 >= IntMemory_H.start_address2 && IH1 <= (IntMemory_H.count2 + IntMemory_H.start_address2 - 1))
+                            else if (wordAddress >= IntMemory_H.start_address2 && wordAddress <= (IntMemory_H.count2 + IntMemory_H.start_address2 - 1))
                             {
-                                int start = IH1 - Convert.ToInt16(Memory_H.start_address2);
+                                int start = wordAddress - Convert.ToInt16(Memory_H.start_address2);
                                 if (buf_Sum[16] == null)
                                 {
                                     return null;
                                 }
                                 ushort buf = Convert.ToUInt16(buf_Sum[16][start]);
-                                bool TAG_T = GetBit(buf, IH2);
-                                if (TAG_T == false)
+                                bool bitState = GetBit(buf, bitAddress);
+                                if (bitState == false)
                                 {
                                     sb.Value = "0";
                                 }
@@ -491,16 +491,16 @@ namespace Omronhostlink
                                     sb.Value = "1";
                                 }
                             }
-                            else if (IH1 >= IntMemory_H.start_address3 && IH1 <= (IntMemory_H.count3 + IntMemory_H.start_address3 - 1))
+                            else if (wordAddress >= IntMemory_H.start_address3 && wordAddress <= (IntMemory_H.count3 + IntMemory_H.start_address3 - 1))
                             {
-                                int start = IH1 - Convert.ToInt16(Memory_H.start_address3);
+                                int start = wordAddress - Convert.ToInt16(Memory_H.start_address3);
                                 if (buf_Sum[17] == null)
                                 {
                                     return null;
                                 }
                                 ushort buf = Convert.ToUInt16(buf_Sum[17][start]);
-                                bool TAG_T = GetBit(buf, IH2);
-                                if (TAG_T == false)
+                                bool bitState = GetBit(buf, bitAddress);
+                                if (bitState == false)
                                 {
                                     sb.Value = "0";
                                 }
@@ -509,16 +509,16 @@ namespace Omronhostlink
                                     sb.Value = "1";
                                 }
                             }
-                            else if (IH1 >= IntMemory_H.start_address4 && IH1 <= (IntMemory_H.count4 + IntMemory_H.start_address4 - 1))
+                            else if (wordAddress >= IntMemory_H.start_address4 && wordAddress <= (IntMemory_H.count4 + IntMemory_H.start_address4 - 1))
                             {
-                                int start = IH1 - Convert.ToInt16(Memory_H.start_address4);
+                                int start = wordAddress - Convert.ToInt16(Memory_H.start_address4);
                                 if (buf_Sum[18] == null)
                                 {
                                     return null;
                                 }
                                 ushort buf = Convert.ToUInt16(buf_Sum[18][start]);
-                                bool TAG_T = GetBit(buf, IH2);
-                                if (TAG_T == false)
+                                bool bitState = GetBit(buf, bitAddress);
+                                if (bitState == false)
                                 {
                                     sb.Value = "0";
                                 }
@@ -527,16 +527,16 @@ namespace Omronhostlink
                                     sb.Value = "1";
                                 }
                             }
-                            else if (IH1 >= IntMemory_H.start_address5 && IH1 <= (IntMemory_H.count5 + IntMemory_H.start_address5 - 1))
+                            else if (wordAddress >= IntMemory_H.start_address5 && wordAddress <= (IntMemory_H.count5 + IntMemory_H.start_address5 - 1))
                             {
-                                int start = IH1 - Convert.ToInt16(Memory_H.start_address5);
+                                int start = wordAddress - Convert.ToInt16(Memory_H.start_address5);
                                 if (buf_Sum[19] == null)
                                 {
                                     return null;
                                 }
                                 ushort buf = Convert.ToUInt16(buf_Sum[19][start]);
-                                bool TAG_T = GetBit(buf, IH2);
-                                if (TAG_T == false)
+                                bool bitState = GetBit(buf, bitAddress);
+                                if (bitState == false)
                                 {
                                     sb.Value = "0";
                                 }
@@ -557,17 +557,16 @@ namespace Omronhostlink
                     }
                     else
                     {
-                        Int16 IH1 = Convert.ToInt16(sb.TagAddress.Split('.')[0]);
-                        if (IH1 < 100 && IH1 >= 0)
+                        Int16 wordAddress = Convert.ToInt16(sb.TagAddress.Split('.')[0]);
+                        if (wordAddress < 100 && wordAddress >= 0)
                         {
                             AT_AD AT_Address_I = device_operator.AddBlockI.Find(b => b.PLCAddress == sb.TagAddress.Split('.')[0]);
                             if (AT_Address_I != null)
                             {
-                                Int16 IH2 = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
-                                Int16 IH1_1 = Convert.ToInt16(sb.TagAddress.Split('.')[0]);
-                                if (IH1_1 >= IntMemory_I.start_address1 && IH1_1 <= (IntMemory_I.count1 + IntMemory_I.start_address1 - 1))
+                                Int16 bitAddress = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
+                                if (wordAddress >= IntMemory_I.start_address1 && wordAddress <= (IntMemory_I.count1 + IntMemory_I.start_address1 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_I.start_address1);
+                                    int start = wordAddress - Convert.ToInt16(Memory_I.start_address1);
 
                                     if (buf_Sum[0] == null)
                                     {
@@ -575,8 +574,8 @@ namespace Omronhostlink
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[0][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -585,17 +584,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_I.start_address2 && IH1_1 <= (IntMemory_I.count2 + IntMemory_I.start_address2 - 1))
+                                else if (wordAddress >= IntMemory_I.start_address2 && wordAddress <= (IntMemory_I.count2 + IntMemory_I.start_address2 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_I.start_address2);
+                                    int start = wordAddress - Convert.ToInt16(Memory_I.start_address2);
                                     if (buf_Sum[1] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[1][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -604,17 +603,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_I.start_address3 && IH1_1 <= (IntMemory_I.count3 + IntMemory_I.start_address3 - 1))
+                                else if (wordAddress >= IntMemory_I.start_address3 && wordAddress <= (IntMemory_I.count3 + IntMemory_I.start_address3 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_I.start_address3);
+                                    int start = wordAddress - Convert.ToInt16(Memory_I.start_address3);
                                     if (buf_Sum[2] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[2][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -623,17 +622,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_I.start_address4 && IH1_1 <= (IntMemory_I.count4 + IntMemory_I.start_address4 - 1))
+                                else if (wordAddress >= IntMemory_I.start_address4 && wordAddress <= (IntMemory_I.count4 + IntMemory_I.start_address4 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_I.start_address4);
+                                    int start = wordAddress - Convert.ToInt16(Memory_I.start_address4);
                                     if (buf_Sum[3] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[3][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -642,17 +641,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_I.start_address5 && IH1_1 <= (IntMemory_I.count5 + IntMemory_I.start_address5 - 1))
+                                else if (wordAddress >= IntMemory_I.start_address5 && wordAddress <= (IntMemory_I.count5 + IntMemory_I.start_address5 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_I.start_address5);
+                                    int start = wordAddress - Convert.ToInt16(Memory_I.start_address5);
                                     if (buf_Sum[4] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[4][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -674,19 +673,18 @@ namespace Omronhostlink
                             AT_AD AT_Address_O = device_operator.AddBlockO.Find(b => b.PLCAddress == sb.TagAddress.Split('.')[0]);
                             if (AT_Address_O != null)
                             {
-                                Int16 IH2 = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
-                                Int16 IH1_1 = Convert.ToInt16(sb.TagAddress.Split('.')[0]);
-                                if (IH1_1 >= IntMemory_O.start_address1 && IH1_1 <= (IntMemory_O.count1 + IntMemory_O.start_address1 - 1))
+                                Int16 bitAddress = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
+                                if (wordAddress >= IntMemory_O.start_address1 && wordAddress <= (IntMemory_O.count1 + IntMemory_O.start_address1 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_O.start_address1);
+                                    int start = wordAddress - Convert.ToInt16(Memory_O.start_address1);
                                     if (buf_Sum[5] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[5][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -695,17 +693,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_O.start_address2 && IH1_1 <= (IntMemory_O.count2 + IntMemory_O.start_address2 - 1))
+                                else if (wordAddress >= IntMemory_O.start_address2 && wordAddress <= (IntMemory_O.count2 + IntMemory_O.start_address2 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_O.start_address2);
+                                    int start = wordAddress - Convert.ToInt16(Memory_O.start_address2);
                                     if (buf_Sum[6] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[6][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -714,17 +712,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_O.start_address3 && IH1_1 <= (IntMemory_O.count3 + IntMemory_O.start_address3 - 1))
+                                else if (wordAddress >= IntMemory_O.start_address3 && wordAddress <= (IntMemory_O.count3 + IntMemory_O.start_address3 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_O.start_address3);
+                                    int start = wordAddress - Convert.ToInt16(Memory_O.start_address3);
                                     if (buf_Sum[7] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[7][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -733,17 +731,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_O.start_address4 && IH1_1 <= (IntMemory_O.count4 + IntMemory_O.start_address4 - 1))
+                                else if (wordAddress >= IntMemory_O.start_address4 && wordAddress <= (IntMemory_O.count4 + IntMemory_O.start_address4 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_O.start_address4);
+                                    int start = wordAddress - Convert.ToInt16(Memory_O.start_address4);
                                     if (buf_Sum[8] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[8][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -752,17 +750,17 @@ namespace Omronhostlink
                                         sb.Value = "1";
                                     }
                                 }
-                                else if (IH1_1 >= IntMemory_O.start_address5 && IH1_1 <= (IntMemory_O.count5 + IntMemory_O.start_address5 - 1))
+                                else if (wordAddress >= IntMemory_O.start_address5 && wordAddress <= (IntMemory_O.count5 + IntMemory_O.start_address5 - 1))
                                 {
-                                    int start = IH1_1 - Convert.ToInt16(Memory_O.start_address5);
+                                    int start = wordAddress - Convert.ToInt16(Memory_O.start_address5);
                                     if (buf_Sum[9] == null)
                                     {
                                         return null;
                                     }
                                     ushort buf = Convert.ToUInt16(buf_Sum[9][start]);
 
-                                    bool TAG_I = GetBit(buf, IH2);
-                                    if (TAG_I == false)
+                                    bool bitState = GetBit(buf, bitAddress);
+                                    if (bitState == false)
                                     {
                                         sb.Value = "0";
                                     }
@@ -1094,19 +1092,18 @@ namespace Omronhostlink
             {
                 if (sb.TagAddress.Contains(".") == true)
                 {
-                    string IH1 = sb.TagAddress.Split('.')[0];
-                    string IH2 = sb.TagAddress.Split('.')[1];
-                    Int16 bitAddress = Convert.ToInt16(IH2);
+                    string wordAddress = sb.TagAddress.Split('.')[0];
+                    Int16 bitAddress = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
 
 
                     if (sb.Value == "1" || sb.Value == "true")
                     {
-                        Writebit(IH1, bitAddress, true);
+                        Writebit(wordAddress, bitAddress, true);
                         return "Good";
                     }
                     else if (sb.Value == "0")
                     {
-                        Writebit(IH1, bitAddress, false);
+                        Writebit(wordAddress, bitAddress, false);
                         return "Good";
                     }
                     else
