@@ -1152,14 +1152,14 @@ namespace Omronhostlink
         public void Writebit(string WordAddress, int bitAddress, bool Value)
         {
             string buf = _Hostlink.Read(WordAddress);
-            ushort buffer_masterbut_value = Convert.ToUInt16(buf);
-            SetBit(ref buffer_masterbut_value, bitAddress, Value);
+            ushort wordValue = Convert.ToUInt16(buf);
+            SetBit(ref wordValue, bitAddress, Value);
 
             // The same word value is written three times, and each result is ignored. Repeating is
             // harmless because the value is the same each time.
             for (int i = 0; i < 3; i++)
             {
-                string bf = _Hostlink.Write(WordAddress, buffer_masterbut_value.ToString());
+                _Hostlink.Write(WordAddress, wordValue.ToString());
             }
         }
         public bool Readbit(string WordAddress, int bitAddress)
@@ -1179,16 +1179,16 @@ namespace Omronhostlink
                 return;
             if (state)
             {
-                b = (ushort)(b | ((ushort)(1 << bitNumber)));//置位
+                b = (ushort)(b | (1 << bitNumber));//置位
             }
             else
             {
                 // The clear is done in int because ~(1 << n) is a negative int. Masking in int and
                 // then narrowing keeps the low 16 bits. For example, 0xFFFF with bit 3 cleared
                 // gives 0xFFF7.
-                int numA = (int)b;
-                numA &= ~(1 << bitNumber);//复位
-                b = (ushort)numA;
+                int word = b;
+                word &= ~(1 << bitNumber);//复位
+                b = (ushort)word;
             }
         }
         //得到一个字的某一位的状态
@@ -1363,8 +1363,8 @@ namespace Omronhostlink
                     }
                     break;
                 case "DWord":
-                    uint ToTDwordValue = Convert.ToUInt32(sb.Value);
-                    string[] achvalue = ConvertBytetoWord(ToTDwordValue);
+                    uint ToDWordValue = Convert.ToUInt32(sb.Value);
+                    string[] achvalue = ConvertDWordtoWord(ToDWordValue);
                     _Hostlink.Write(sb.TagAddress, achvalue);
                     break;
                 case "Float":
@@ -1453,19 +1453,19 @@ namespace Omronhostlink
 
         public long ConverttoLong(UInt16 DL1, UInt16 DL2, UInt16 DH3, UInt16 DH4)
         {
-            byte[] DB_Low1 = BitConverter.GetBytes(DL1);
-            byte[] DB_Low2 = BitConverter.GetBytes(DL2);
-            byte[] DB_High3 = BitConverter.GetBytes(DH3);
-            byte[] DB_High4 = BitConverter.GetBytes(DH4);
+            byte[] Long_Low1 = BitConverter.GetBytes(DL1);
+            byte[] Long_Low2 = BitConverter.GetBytes(DL2);
+            byte[] Long_High3 = BitConverter.GetBytes(DH3);
+            byte[] Long_High4 = BitConverter.GetBytes(DH4);
 
-            byte[] Double_Byte = new byte[8];
+            byte[] Long_Byte = new byte[8];
 
-            Array.Copy(DB_Low1, 0, Double_Byte, 0, 2);
-            Array.Copy(DB_Low2, 0, Double_Byte, 2, 2);
-            Array.Copy(DB_High3, 0, Double_Byte, 4, 2);
-            Array.Copy(DB_High4, 0, Double_Byte, 6, 2);
+            Array.Copy(Long_Low1, 0, Long_Byte, 0, 2);
+            Array.Copy(Long_Low2, 0, Long_Byte, 2, 2);
+            Array.Copy(Long_High3, 0, Long_Byte, 4, 2);
+            Array.Copy(Long_High4, 0, Long_Byte, 6, 2);
 
-            long Long_Value = BitConverter.ToInt64(Double_Byte, 0);
+            long Long_Value = BitConverter.ToInt64(Long_Byte, 0);
 
             return Long_Value;
         }
@@ -1474,7 +1474,7 @@ namespace Omronhostlink
         /// The reverse of ConverttoDW: it splits into the low word and then the high word. For
         /// example, 70000 (0x00011170) gives { "4464", "1" }.
         /// </summary>
-        public string[] ConvertBytetoWord(uint tagvalue)
+        public string[] ConvertDWordtoWord(uint tagvalue)
         {
             byte[] Double_Word = BitConverter.GetBytes(tagvalue);
             byte[] DW_Low = new byte[2];
