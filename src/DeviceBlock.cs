@@ -14,24 +14,24 @@ namespace Omronhostlink
                 //For Digital Blocks
                 string[] aDeviceID = DeviceID.Split('|');
                 //For Input block
-                string aDigitalAddress = aDeviceID[3];
+                string aInputAddress = aDeviceID[3];
 
-                Memory_I.checkbox1_state = aDigitalAddress.Split('*')[0];
-                Memory_I.checkbox2_state = aDigitalAddress.Split('^')[1].Split('*')[0];
-                Memory_I.checkbox3_state = aDigitalAddress.Split('^')[2].Split('*')[0];
-                Memory_I.checkbox4_state = aDigitalAddress.Split('^')[3].Split('*')[0];
-                Memory_I.checkbox5_state = aDigitalAddress.Split('^')[4].Split('*')[0];
+                Memory_I.checkbox1_state = aInputAddress.Split('*')[0];
+                Memory_I.checkbox2_state = aInputAddress.Split('^')[1].Split('*')[0];
+                Memory_I.checkbox3_state = aInputAddress.Split('^')[2].Split('*')[0];
+                Memory_I.checkbox4_state = aInputAddress.Split('^')[3].Split('*')[0];
+                Memory_I.checkbox5_state = aInputAddress.Split('^')[4].Split('*')[0];
 
-                Memory_I.start_address1 = aDigitalAddress.Split('*')[1].Split('*')[0];
-                Memory_I.count1 = aDigitalAddress.Split('*')[2].Split('^')[0];
-                Memory_I.start_address2 = aDigitalAddress.Split('^')[1].Split('*')[1];
-                Memory_I.count2 = aDigitalAddress.Split('^')[1].Split('*')[2];
-                Memory_I.start_address3 = aDigitalAddress.Split('^')[2].Split('*')[1];
-                Memory_I.count3 = aDigitalAddress.Split('^')[2].Split('*')[2];
-                Memory_I.start_address4 = aDigitalAddress.Split('^')[3].Split('*')[1];
-                Memory_I.count4 = aDigitalAddress.Split('^')[3].Split('*')[2];
-                Memory_I.start_address5 = aDigitalAddress.Split('^')[4].Split('*')[1];
-                Memory_I.count5 = aDigitalAddress.Split('^')[4].Split('*')[2];
+                Memory_I.start_address1 = aInputAddress.Split('*')[1];
+                Memory_I.count1 = aInputAddress.Split('*')[2].Split('^')[0];
+                Memory_I.start_address2 = aInputAddress.Split('^')[1].Split('*')[1];
+                Memory_I.count2 = aInputAddress.Split('^')[1].Split('*')[2];
+                Memory_I.start_address3 = aInputAddress.Split('^')[2].Split('*')[1];
+                Memory_I.count3 = aInputAddress.Split('^')[2].Split('*')[2];
+                Memory_I.start_address4 = aInputAddress.Split('^')[3].Split('*')[1];
+                Memory_I.count4 = aInputAddress.Split('^')[3].Split('*')[2];
+                Memory_I.start_address5 = aInputAddress.Split('^')[4].Split('*')[1];
+                Memory_I.count5 = aInputAddress.Split('^')[4].Split('*')[2];
 
                 check_Chbx(Memory_I.checkbox1_state, Memory_I.start_address1, Memory_I.count1, AddBlockI);
                 check_Chbx(Memory_I.checkbox2_state, Memory_I.start_address2, Memory_I.count2, AddBlockI);
@@ -48,7 +48,7 @@ namespace Omronhostlink
                 Memory_D.checkbox4_state = aDataAddress.Split('^')[3].Split('*')[0];
                 Memory_D.checkbox5_state = aDataAddress.Split('^')[4].Split('*')[0];
 
-                Memory_D.start_address1 = aDataAddress.Split('*')[1].Split('*')[0];
+                Memory_D.start_address1 = aDataAddress.Split('*')[1];
                 Memory_D.count1 = aDataAddress.Split('*')[2].Split('^')[0];
                 Memory_D.start_address2 = aDataAddress.Split('^')[1].Split('*')[1];
                 Memory_D.count2 = aDataAddress.Split('^')[1].Split('*')[2];
@@ -74,7 +74,7 @@ namespace Omronhostlink
                 Memory_O.checkbox4_state = aOutputAddress.Split('^')[3].Split('*')[0];
                 Memory_O.checkbox5_state = aOutputAddress.Split('^')[4].Split('*')[0];
 
-                Memory_O.start_address1 = aOutputAddress.Split('*')[1].Split('*')[0];
+                Memory_O.start_address1 = aOutputAddress.Split('*')[1];
                 Memory_O.count1 = aOutputAddress.Split('*')[2].Split('^')[0];
                 Memory_O.start_address2 = aOutputAddress.Split('^')[1].Split('*')[1];
                 Memory_O.count2 = aOutputAddress.Split('^')[1].Split('*')[2];
@@ -100,7 +100,7 @@ namespace Omronhostlink
                 Memory_H.checkbox4_state = aHoldAddress.Split('^')[3].Split('*')[0];
                 Memory_H.checkbox5_state = aHoldAddress.Split('^')[4].Split('*')[0];
 
-                Memory_H.start_address1 = aHoldAddress.Split('*')[1].Split('*')[0];
+                Memory_H.start_address1 = aHoldAddress.Split('*')[1];
                 Memory_H.count1 = aHoldAddress.Split('*')[2].Split('^')[0];
                 Memory_H.start_address2 = aHoldAddress.Split('^')[1].Split('*')[1];
                 Memory_H.count2 = aHoldAddress.Split('^')[1].Split('*')[2];
